@@ -1,0 +1,598 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RidR;
+using RidR.Protocol;
+using System.Threading;
+using System.Net.Sockets;
+
+namespace Bots
+{
+    internal abstract class Bot
+    {
+        protected Int32[] bots;
+        protected Boolean DebugModus = false;
+
+        protected TeamRole role;
+        protected Client client;
+        protected Boolean verbondenMetLeader = false;
+        private String[] teams = new String[5] { "Atilla", "Mithridates", "Xerxes", "Sauron", "Zwartbaard" };
+
+
+
+        protected Setup setup;
+
+        protected Boolean command = true;
+
+        protected AutoResetEvent autoreset;
+        protected AutoResetEvent resetAuto;
+
+        public String robotCode;
+
+        private String ipAdres;
+        private Int32 poort;
+
+        protected Position target;
+
+        private Dictionary<Position, Int32[,]> maps;
+
+        public Bot(Int32[] bots, TeamRole role, String ipAdres, Int32 poort)
+        {
+            autoreset = new AutoResetEvent(false);
+            resetAuto = new AutoResetEvent(false);
+
+            this.bots = bots;
+            this.role = role;
+
+            this.ipAdres = ipAdres;
+            this.poort = poort;
+
+            Console.WriteLine(role);
+            Console.Title = role.ToString();
+            new Thread(startGame).Start();
+        }
+
+        private void startGame()
+        {
+            Boolean gelukt = true;           
+            // Create TcpClient
+            Boolean verbonden = false;
+
+            while (!verbonden)
+            {
+                try
+                {
+                    client = new Client(new TcpClient(ipAdres, poort));
+                    verbonden = true;
+                }
+                catch
+                {
+                    Console.WriteLine("Kan geen verbinding met de server maken, retrying in 1.");
+                    Thread.Sleep(1000);
+                }
+            }
+
+
+            setup = new Setup();
+            setup.Disqualified = false;
+
+
+            // Send play-command to server
+
+            String playCommand = ClientProtocolHelper.FormatPlayCommand(Program.TeamName, role);
+            String[] data;
+            Boolean messageValidity;
+            ServerMessageType type;
+            try
+            {
+                while (true)
+                {
+                    client.Send(playCommand);
+
+                    type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
+
+                    if (messageValidity && type == ServerMessageType.Ok)
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.ToString());
+                gelukt = false;
+            }
+
+            //Haal de setup op van de server
+
+            if (gelukt)
+            {
+                try
+                {
+                    ClientProtocolHelper.ReadTeamCommand(client.ReadServerMessage(), ref setup.NumberOfTeams, ref setup.TeamNumber);
+
+                    robotCode = setup.TeamNumber.ToString() + ((Int32)role).ToString();
+
+                    Console.WriteLine("Botcode: " + robotCode);
+
+                    String[] teams = new String[5] { "Atilla", "Mithridates", "Xerxes", "Sauron", "Zwartbaard" };
+
+                    if (setup.TeamNumber < 5 && setup.TeamNumber > -1)
+                    {
+                        Console.Title = Console.Title + " " + teams[setup.TeamNumber] + " " + setup.TeamNumber;
+                    }
+                    else
+                        Console.Title = Console.Title + " " + setup.TeamNumber;
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.ToString());
+                    gelukt = false;
+                }
+            }
+
+            if (gelukt)
+            {
+                try
+                {
+                    ClientProtocolHelper.ReadInfoCommand(client.ReadServerMessage(), ref setup.TimeLimit, ref setup.SightRadius, ref setup.LaserActive, ref setup.LaserReload, ref setup.StunRecovery);
+
+                    Console.WriteLine("Info gelezen.");
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.ToString());
+                    gelukt = false;
+                }
+            }
+
+            if (gelukt)
+            {
+                try
+                {
+                    ClientProtocolHelper.ReadMapCommand(client.ReadServerMessage(), client.Stream, ref setup.Map);
+                    Console.WriteLine("Map gelezen.");
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.ToString());
+                    gelukt = false;
+                }
+            }
+
+            if (gelukt)
+            {
+                try
+                {
+                    ClientProtocolHelper.ReadStartPosCommand(client.ReadServerMessage(), client.Stream, ref setup.Starts);
+                    Console.WriteLine("Startposities ontvangen.");
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.ToString());
+                    gelukt = false;
+                }
+            }
+
+            if (gelukt)
+            {
+
+                CalculateMaps.resetAuto = resetAuto;
+                CalculateMaps.setup = setup;
+                new Thread(new ThreadStart(CalculateMaps.GetMaps)).Start();
+                while (!CalculateMaps.Done)
+                {
+                    resetAuto.WaitOne();
+                }
+
+
+                while (!verbondenMetLeader)
+                {
+                    autoreset.WaitOne();
+                }
+            }
+
+
+            Boolean pick = false;
+            int test = 0;
+            while (!pick && gelukt)
+            {
+
+
+                StartPositionSet startSet = setup.Starts[test];
+
+                Position startPos;
+
+                switch (role)
+                {
+                    case TeamRole.Ninja:
+                        startPos = startSet.P2;
+                        break;
+
+                    case TeamRole.Assassin:
+                        startPos = startSet.P1;
+                        break;
+
+                    default:
+                        startPos = startSet.P3;
+                        break;
+                }
+
+
+                Console.WriteLine("Proposing positie: " + startSet.PositionID + " " + startPos);
+                client.Send(ClientProtocolHelper.FormatStartPosCommand(startSet.PositionID, startPos, Orientation.Up));
+
+                type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
+                Console.WriteLine(type.ToString());
+
+                if (!messageValidity)
+                {
+                    Console.WriteLine("Invalid messagetype! proposing again");
+                    continue;
+                }
+
+                switch (type)
+                {
+                    case ServerMessageType.Ok:
+                        setup.startpositie = startPos;
+                        pick = true;
+                        Console.WriteLine("Positie gekozen!");
+                        break;
+
+                    case ServerMessageType.Nak:
+                        Console.WriteLine("NAK");
+                        test++;
+                        break;
+
+                    case ServerMessageType.Invalid:
+                        {
+                            Console.WriteLine("Verkeerde positie gekozen.");
+                        }
+                        break;
+
+                    case ServerMessageType.Disqualified:
+                        pick = true;
+                        setup.Disqualified = true;
+                        break;
+
+                    default:
+                        Console.WriteLine("Your server is bad and you should feel bad.");
+                        setup.Disqualified = true;
+                        pick = true;
+                        break;
+                }
+                if (test >= setup.Starts.Count)
+                    test = 0;
+            }
+            if (!setup.Disqualified)
+            {
+                {
+                    int number = 0;
+                    try
+                    {
+                        ClientProtocolHelper.ReadStartCommand(client.ReadServerMessage(), ref number);
+                        Random random = new Random();
+
+                        Move nextMove;
+                        nextMove = Move.Idle;
+
+                        client.Send(ClientProtocolHelper.FormatMoveCommand(nextMove, number));
+                        type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
+
+                        maps = new Dictionary<Position, int[,]>();
+
+                        try
+                        {
+
+                            GameState test2 = client.ReadGameState(data);
+
+                            RobotInfo r = new RobotInfo();
+                            foreach (RobotInfo info in test2.Robots)
+                                if (info.BotCode == robotCode)
+                                    r = info;
+
+
+                            target = CalculateMaps.GetFirstCrystal(r.Position);
+                            Console.WriteLine("Target: " + target);
+
+                            RouteCalc test3 = new RouteCalc(setup.startpositie, new Position(setup.Map.GetLength(0), setup.Map.GetLength(1)));
+
+                            new Thread(test3.calculateRoutes).Start();
+                            gameStep(test2);
+                            new Thread(berichten).Start();
+
+                        }
+                        catch (Exception e)
+                        {
+                            Console.WriteLine("Fout bij uitlezen 1e gamestate.");
+                            Console.WriteLine(e.ToString());
+                        }
+                    }
+
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("Fout bij het uitlezen starcommando.");
+                        Console.WriteLine(e.ToString());
+                    }
+                }
+            }
+        }
+
+        protected abstract void gameStep(GameState gameState);
+
+        private void berichten()
+        {
+
+            int remaining = setup.NumberOfTeams * 3;
+            int time = 0;
+
+            while (!setup.Disqualified && remaining > 0)
+            {
+                try
+                {
+                    String[] hm;
+                    Boolean test;
+                    ServerMessageType type = ClientProtocolHelper.GetMessageType(client.Read(), out hm, out test);
+
+                    if (DebugModus)
+                        Console.WriteLine("Recieved iets.");
+
+                    if (!test)
+                    {
+                        Console.WriteLine("Unknown bericht ontvangen.");
+                        remaining = 0; Console.WriteLine(hm);
+                        setup.setWin = true;
+                        continue;
+                    }
+
+                    switch (type)
+                    {
+                        case ServerMessageType.GameState:
+                            {
+                                if (DebugModus) Console.WriteLine("Recieved gamestate.");
+                                GameState gameState = client.ReadGameState(hm);
+                                gameStep(gameState);
+                            }
+                            break;
+
+                        case ServerMessageType.End:
+                            {
+                                Console.WriteLine(type.ToString() + " " + hm[0]);
+                                Int32 test2 = 0;
+                                ClientProtocolHelper.ReadWinCommand(hm, ref test2);
+
+                                if (test2 == setup.TeamNumber) Console.WriteLine("Verheug u, wij hebben gewonnen!");
+                                else Console.WriteLine("Schandalig, wij hebben verloren!");
+
+                                if (test2 < 5 && test2 > -1)
+                                {
+                                    Console.WriteLine("Team " + teams[test2] + " (" + test2 + ") " + "heeft gewonnen!");
+                                }
+
+                                else
+                                    Console.WriteLine("Team " + test2 + " heeft gewonnen!");
+
+                                setup.setWin = true;
+                            }
+                            break;
+
+                        case ServerMessageType.Disqualified:
+                            {
+
+                                setup.Disqualified = true;
+                            }
+                            break;
+
+                        case ServerMessageType.FirstToScore:
+                            Int32 team = 0;
+                            ClientProtocolHelper.ReadFirstToScoreCommand(hm, ref team, ref time);
+
+                            if (team < 5 && team > -1)
+                            {
+                                Console.WriteLine("Team " + teams[team] + " (" + team + ") " + "scoorde het eerste na " + time.ToString() + " ms.");
+                            }
+
+                            else
+                                Console.WriteLine("Team " + team + " scoorde het eerste na " + time.ToString() + " ms.");
+
+                            break;
+
+                        case ServerMessageType.GameTime:
+                            ClientProtocolHelper.ReadGameTimeCommand(hm, ref time);
+                            Console.WriteLine("Spel duurde " + time.ToString() + " ms lang.");
+                            break;
+
+                        case ServerMessageType.RobotStats:
+                            Int32 botid = 0;
+                            Single opdrachten = 0;
+                            Int32 gelopenvakjes = 0;
+                            Int32 lasersgebruikt = 0;
+                            Int32 lasersgeraakt = 0;
+                            Int32 stunned = 0;
+
+                            ClientProtocolHelper.ReadRobotStatCommand(hm, ref botid, ref opdrachten, ref gelopenvakjes, ref lasersgebruikt, ref lasersgeraakt, ref stunned);
+                            Console.WriteLine("Robot: " + botid + " heeft " + opdrachten + " opdrachten per minuut verwerkt, " + gelopenvakjes + " vakjes gelopen, heeft " + lasersgebruikt + " maal zijn laser gebruikt, waarvan " + lasersgeraakt + " robots het slachtoffer zijn geworden, en was zelf " + stunned + "keer geraakt");
+                            remaining--;
+
+                            break;
+
+                        case ServerMessageType.Scores:
+
+                            Int32 scoreAtilla = 0, scoreMithridates = 0, scoreXerxes = 0, scoreSauron = 0;
+
+                            ClientProtocolHelper.ReadFinalScoreCommand(hm, ref scoreAtilla, ref scoreMithridates, ref scoreXerxes, ref scoreSauron);
+
+                            Console.WriteLine("Het spel is afgelopen! De scores zijn: " + scoreAtilla + " voor Atilla (0), " + scoreMithridates + " voor , Mithridates (1) " + scoreXerxes + " voor Xerxes (2), " + scoreSauron + " voor Sauron (3)");
+
+                            break;
+
+                        case ServerMessageType.Challenge:
+                            {
+                                Console.WriteLine("Unknown bericht ontvangen.");
+                                remaining = 0; Console.WriteLine(hm);
+                                setup.setWin = true;
+                            }
+                            break;
+
+                        default:
+                            {
+                                Console.WriteLine("Unknown bericht ontvangen.");
+                                remaining = 0; Console.WriteLine(hm);
+                                setup.setWin = true;
+                            }
+                            break;
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.ToString());
+                }
+            }
+            Console.WriteLine("Het is afgelopen! Sluit het spel af om nog een keer te beginnen.");
+        }
+
+
+
+        protected Move kiesMove(Position target, Position current, Orientation direction)
+        {
+            Move best = new Move();
+            best = Move.Idle;
+
+            if (target.X == current.X && target.Y == current.Y)
+                best = Move.Idle;
+            else
+            {
+                if (target.Y < current.Y)
+                {
+                    switch (direction)
+                    {
+                        case Orientation.Up:
+                            best = Move.Forward;
+                            break;
+
+                        case Orientation.Left:
+                            best = Move.TurnRight;
+                            break;
+
+                        case Orientation.Right:
+                            best = Move.TurnLeft;
+                            break;
+
+                        default:
+                            best = Move.TurnAround;
+                            break;
+                    }
+                }
+
+                if (target.Y > current.Y)
+                {
+                    switch (direction)
+                    {
+                        case Orientation.Down:
+                            best = Move.Forward;
+                            break;
+
+                        case Orientation.Left:
+                            best = Move.TurnLeft;
+                            break;
+
+                        case Orientation.Right:
+                            best = Move.TurnRight;
+                            break;
+
+                        default:
+                            best = Move.TurnAround;
+                            break;
+                    }
+                }
+                if (target.X > current.X)
+                {
+                    switch (direction)
+                    {
+                        case Orientation.Right:
+                            best = Move.Forward;
+                            break;
+
+                        case Orientation.Down:
+                            best = Move.TurnLeft;
+                            break;
+
+                        case Orientation.Up:
+                            best = Move.TurnRight;
+                            break;
+
+                        default:
+                            best = Move.TurnAround;
+                            break;
+                    }
+                }
+
+                if (target.X < current.X)
+                {
+                    switch (direction)
+                    {
+                        case Orientation.Left:
+                            best = Move.Forward;
+                            break;
+
+                        case Orientation.Down:
+                            best = Move.TurnRight;
+                            break;
+
+                        case Orientation.Up:
+                            best = Move.TurnLeft;
+                            break;
+
+                        default:
+                            best = Move.TurnAround;
+                            break;
+                    }
+                }
+            }
+            return best;
+        }
+
+        protected Move stapPositie(GameState gameState)
+        {
+            RobotInfo self = new RobotInfo();
+
+            foreach (RobotInfo info in gameState.Robots)
+                if (info.BotCode == robotCode)
+                    self = info;
+
+            Position result = self.Position;
+
+            if (CalculateMaps.Done)
+            {
+                lock (CalculateMaps.maps)
+                {
+                    result = CalculateMaps.GetPath(self, target);
+                }
+            }
+
+            else
+            {
+                if (target.X > self.Position.X)
+                    result = new Position(self.Position.X + 1, self.Position.Y);
+
+                if (target.Y > self.Position.Y)
+                    result = new Position(self.Position.X, self.Position.Y + 1);
+
+                if (target.X < self.Position.X)
+                    result = new Position(self.Position.X - 1, self.Position.Y);
+
+                if (target.Y < self.Position.Y)
+                    result = new Position(self.Position.X, self.Position.Y - 1);
+            }
+
+            Random random = new Random();
+
+            if (DebugModus)
+                Console.WriteLine("Volgende stap " + result);
+
+            if (result == self.Position)
+                return Move.Idle;
+
+            return kiesMove(result, self.Position, self.Orientation);
+
+        }
+    }
+}
