@@ -91,7 +91,7 @@ namespace Bots
 
                     type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
 
-                    if (messageValidity && type == ServerMessageType.Ok)
+                    if (messageValidity && type == ServerMessageType.Ack)
                         break;
                 }
             }
@@ -107,7 +107,7 @@ namespace Bots
             {
                 try
                 {
-                    ClientProtocolHelper.ReadTeamCommand(client.ReadServerMessage(), ref setup.NumberOfTeams, ref setup.TeamNumber);
+                    ClientProtocolHelper.ReadTeamCommand(client.ReadServerMessage(), out setup.NumberOfTeams, out setup.TeamNumber);
 
                     robotCode = setup.TeamNumber.ToString() + ((Int32)role).ToString();
 
@@ -133,7 +133,7 @@ namespace Bots
             {
                 try
                 {
-                    ClientProtocolHelper.ReadInfoCommand(client.ReadServerMessage(), ref setup.TimeLimit, ref setup.SightRadius, ref setup.LaserActive, ref setup.LaserReload, ref setup.StunRecovery);
+                    ClientProtocolHelper.ReadInfoCommand(client.ReadServerMessage(), out setup.TimeLimit, out setup.SightRadius, out setup.LaserActive, out setup.LaserReload, out setup.StunRecovery);
 
                     Console.WriteLine("Info gelezen.");
                 }
@@ -148,7 +148,7 @@ namespace Bots
             {
                 try
                 {
-                    ClientProtocolHelper.ReadMapCommand(client.ReadServerMessage(), client.Stream, ref setup.Map);
+                    ClientProtocolHelper.ReadMapCommand(client.ReadServerMessage(), client.Stream, out setup.Map);
                     Console.WriteLine("Map gelezen.");
                 }
                 catch (Exception e)
@@ -162,7 +162,7 @@ namespace Bots
             {
                 try
                 {
-                    ClientProtocolHelper.ReadStartPosCommand(client.ReadServerMessage(), client.Stream, ref setup.Starts);
+                    ClientProtocolHelper.ReadStartPosCommand(client.ReadServerMessage(), client.Stream, out setup.Starts);
                     Console.WriteLine("Startposities ontvangen.");
                 }
                 catch (Exception e)
@@ -203,11 +203,11 @@ namespace Bots
 
                 switch (role)
                 {
-                    case TeamRole.Ninja:
+                    case TeamRole.Guard1:
                         startPos = startSet.P2;
                         break;
 
-                    case TeamRole.Assassin:
+                    case TeamRole.Leader:
                         startPos = startSet.P1;
                         break;
 
@@ -218,7 +218,7 @@ namespace Bots
 
 
                 Console.WriteLine("Proposing positie: " + startSet.PositionID + " " + startPos);
-                client.Send(ClientProtocolHelper.FormatStartPosCommand(startSet.PositionID, startPos, Orientation.Up));
+                client.Send(ClientProtocolHelper.FormatStartPosCommand(startSet.PositionID, startPos, Orientation.North));
 
                 type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
                 Console.WriteLine(type.ToString());
@@ -231,7 +231,7 @@ namespace Bots
 
                 switch (type)
                 {
-                    case ServerMessageType.Ok:
+                    case ServerMessageType.Ack:
                         setup.startpositie = startPos;
                         pick = true;
                         Console.WriteLine("Positie gekozen!");
@@ -242,7 +242,7 @@ namespace Bots
                         test++;
                         break;
 
-                    case ServerMessageType.Invalid:
+                    case ServerMessageType.False:
                         {
                             Console.WriteLine("Verkeerde positie gekozen.");
                         }
@@ -268,11 +268,11 @@ namespace Bots
                     int number = 0;
                     try
                     {
-                        ClientProtocolHelper.ReadStartCommand(client.ReadServerMessage(), ref number);
+                        ClientProtocolHelper.ReadStartCommand(client.ReadServerMessage(), out number);
                         Random random = new Random();
 
                         Move nextMove;
-                        nextMove = Move.Idle;
+                        nextMove = Move.HOLD;
 
                         client.Send(ClientProtocolHelper.FormatMoveCommand(nextMove, number));
                         type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
@@ -353,11 +353,11 @@ namespace Bots
                             }
                             break;
 
-                        case ServerMessageType.End:
+                        case ServerMessageType.Win:
                             {
                                 Console.WriteLine(type.ToString() + " " + hm[0]);
                                 Int32 test2 = 0;
-                                ClientProtocolHelper.ReadWinCommand(hm, ref test2);
+                                ClientProtocolHelper.ReadWinCommand(hm, out test2);
 
                                 if (test2 == setup.TeamNumber) Console.WriteLine("Verheug u, wij hebben gewonnen!");
                                 else Console.WriteLine("Schandalig, wij hebben verloren!");
@@ -383,7 +383,7 @@ namespace Bots
 
                         case ServerMessageType.FirstToScore:
                             Int32 team = 0;
-                            ClientProtocolHelper.ReadFirstToScoreCommand(hm, ref team, ref time);
+                            ClientProtocolHelper.ReadFirstToScoreCommand(hm, out team, out time);
 
                             if (team < 5 && team > -1)
                             {
@@ -396,7 +396,7 @@ namespace Bots
                             break;
 
                         case ServerMessageType.GameTime:
-                            ClientProtocolHelper.ReadGameTimeCommand(hm, ref time);
+                            ClientProtocolHelper.ReadGameTimeCommand(hm, out time);
                             Console.WriteLine("Spel duurde " + time.ToString() + " ms lang.");
                             break;
 
@@ -408,23 +408,23 @@ namespace Bots
                             Int32 lasersgeraakt = 0;
                             Int32 stunned = 0;
 
-                            ClientProtocolHelper.ReadRobotStatCommand(hm, ref botid, ref opdrachten, ref gelopenvakjes, ref lasersgebruikt, ref lasersgeraakt, ref stunned);
+                            ClientProtocolHelper.ReadRobotStatCommand(hm, out botid, out opdrachten, out gelopenvakjes, out lasersgebruikt, out lasersgeraakt, out stunned);
                             Console.WriteLine("Robot: " + botid + " heeft " + opdrachten + " opdrachten per minuut verwerkt, " + gelopenvakjes + " vakjes gelopen, heeft " + lasersgebruikt + " maal zijn laser gebruikt, waarvan " + lasersgeraakt + " robots het slachtoffer zijn geworden, en was zelf " + stunned + "keer geraakt");
                             remaining--;
 
                             break;
 
-                        case ServerMessageType.Scores:
+                        case ServerMessageType.Score:
 
                             Int32 scoreAtilla = 0, scoreMithridates = 0, scoreXerxes = 0, scoreSauron = 0;
 
-                            ClientProtocolHelper.ReadFinalScoreCommand(hm, ref scoreAtilla, ref scoreMithridates, ref scoreXerxes, ref scoreSauron);
+                            ClientProtocolHelper.ReadFinalScoreCommand(hm, out scoreAtilla, out scoreMithridates, out scoreXerxes, out scoreSauron);
 
                             Console.WriteLine("Het spel is afgelopen! De scores zijn: " + scoreAtilla + " voor Atilla (0), " + scoreMithridates + " voor , Mithridates (1) " + scoreXerxes + " voor Xerxes (2), " + scoreSauron + " voor Sauron (3)");
 
                             break;
 
-                        case ServerMessageType.Challenge:
+                        case ServerMessageType.Unknown:
                             {
                                 Console.WriteLine("Unknown bericht ontvangen.");
                                 remaining = 0; Console.WriteLine(hm);
@@ -454,30 +454,30 @@ namespace Bots
         protected Move kiesMove(Position target, Position current, Orientation direction)
         {
             Move best = new Move();
-            best = Move.Idle;
+            best = Move.HOLD;
 
             if (target.X == current.X && target.Y == current.Y)
-                best = Move.Idle;
+                best = Move.HOLD;
             else
             {
                 if (target.Y < current.Y)
                 {
                     switch (direction)
                     {
-                        case Orientation.Up:
-                            best = Move.Forward;
+                        case Orientation.North:
+                            best = Move.FORWARD;
                             break;
 
-                        case Orientation.Left:
-                            best = Move.TurnRight;
+                        case Orientation.West:
+                            best = Move.RIGHT;
                             break;
 
-                        case Orientation.Right:
-                            best = Move.TurnLeft;
+                        case Orientation.East:
+                            best = Move.LEFT;
                             break;
 
                         default:
-                            best = Move.TurnAround;
+                            best = Move.BACK;
                             break;
                     }
                 }
@@ -486,20 +486,20 @@ namespace Bots
                 {
                     switch (direction)
                     {
-                        case Orientation.Down:
-                            best = Move.Forward;
+                        case Orientation.South:
+                            best = Move.FORWARD;
                             break;
 
-                        case Orientation.Left:
-                            best = Move.TurnLeft;
+                        case Orientation.West:
+                            best = Move.LEFT;
                             break;
 
-                        case Orientation.Right:
-                            best = Move.TurnRight;
+                        case Orientation.East:
+                            best = Move.RIGHT;
                             break;
 
                         default:
-                            best = Move.TurnAround;
+                            best = Move.BACK;
                             break;
                     }
                 }
@@ -507,20 +507,20 @@ namespace Bots
                 {
                     switch (direction)
                     {
-                        case Orientation.Right:
-                            best = Move.Forward;
+                        case Orientation.East:
+                            best = Move.FORWARD;
                             break;
 
-                        case Orientation.Down:
-                            best = Move.TurnLeft;
+                        case Orientation.South:
+                            best = Move.LEFT;
                             break;
 
-                        case Orientation.Up:
-                            best = Move.TurnRight;
+                        case Orientation.North:
+                            best = Move.RIGHT;
                             break;
 
                         default:
-                            best = Move.TurnAround;
+                            best = Move.BACK;
                             break;
                     }
                 }
@@ -529,20 +529,20 @@ namespace Bots
                 {
                     switch (direction)
                     {
-                        case Orientation.Left:
-                            best = Move.Forward;
+                        case Orientation.West:
+                            best = Move.FORWARD;
                             break;
 
-                        case Orientation.Down:
-                            best = Move.TurnRight;
+                        case Orientation.South:
+                            best = Move.RIGHT;
                             break;
 
-                        case Orientation.Up:
-                            best = Move.TurnLeft;
+                        case Orientation.North:
+                            best = Move.LEFT;
                             break;
 
                         default:
-                            best = Move.TurnAround;
+                            best = Move.BACK;
                             break;
                     }
                 }
@@ -589,7 +589,7 @@ namespace Bots
                 Console.WriteLine("Volgende stap " + result);
 
             if (result == self.Position)
-                return Move.Idle;
+                return Move.HOLD;
 
             return kiesMove(result, self.Position, self.Orientation);
 

@@ -33,7 +33,7 @@ namespace Bots
             {
                 for (int y = 0; y < mapy; y++)
                 {
-                    if(maps[x, y] == TileType.SomeCrystal)
+                    if(maps[x, y] == TileType.Crystal)
                     {
                         int crystalDistance = Position.ManhattenDistance(new Position(x,y), pos);
                         if(crystalDistance < distance)
@@ -58,7 +58,7 @@ namespace Bots
             int count = 1;
             for (int x = 0; x < mapx; x++)
                 for (int y = 0; y < mapy; y++)
-                    if (maps[x, y] == TileType.SomeCrystal)
+                    if (maps[x, y] == TileType.Crystal)
                         count += 1;
 
             // Prepare the threads
@@ -67,7 +67,7 @@ namespace Bots
             int j = 0;
             for (int x = 0; x < mapx; x++)
                 for (int y = 0; y < mapy; y++)
-                    if (maps[x, y] == TileType.SomeCrystal)
+                    if (maps[x, y] == TileType.Crystal)
                     {
                         var cl = new RouteCalc(new Position(x, y), new Position(mapx, mapy));
                         threadArray[j] = new Thread(new ThreadStart(cl.calculateRoutes));
@@ -132,7 +132,7 @@ namespace Bots
             if (p.X >= 0 && p.Y >= 0 && p.X < max.X && p.Y < max.Y)
             {
                 TileType t = setup.Map[p.X, p.Y];
-                if (t == TileType.NotCrystal || t == TileType.SomeCrystal)
+                if (t == TileType.Floor || t == TileType.Crystal)
                 {
                     return true;
                 }

@@ -17,6 +17,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Tesseract;
+using Keys = System.Windows.Forms.Keys;
 
 namespace Bots
 {

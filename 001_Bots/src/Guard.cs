@@ -151,28 +151,28 @@ namespace Bots
             {
                 if (info.TeamId == setup.TeamNumber) //friendly
                 {
-                    if (current.Orientation == Orientation.Up) //noord
+                    if (current.Orientation == Orientation.North) //noord
                     {
                         if (info.StartPoint == new RidR.Position(current.Position.X, current.Position.Y - 1))
                         {
                             collision = true;
                         }
                     }
-                    if (current.Orientation == Orientation.Down) //zuid
+                    if (current.Orientation == Orientation.South) //zuid
                     {
                         if (info.StartPoint == new RidR.Position(current.Position.X, current.Position.Y + 1))
                         {
                             collision = true;
                         }
                     }
-                    if (current.Orientation == Orientation.Left) //West
+                    if (current.Orientation == Orientation.West) //West
                     {
                         if (info.StartPoint == new RidR.Position(current.Position.X - 1, current.Position.Y))
                         {
                             collision = true;
                         }
                     }
-                    if (current.Orientation == Orientation.Right) //Oost
+                    if (current.Orientation == Orientation.East) //Oost
                     {
                         if (info.StartPoint == new RidR.Position(current.Position.X + 1, current.Position.Y))
                         {
@@ -189,10 +189,10 @@ namespace Bots
                     if (info.Team != setup.TeamNumber) // alleen vijanden
                         if (info.Position.X == current.Position.X && Math.Abs(info.Position.Y - current.Position.Y) <= 10) // Zien we ze op hetzelfde punt op de horizontale as, en niet te ver weg?
                         {
-                            if (info.Position.Y < current.Position.Y && current.Orientation == Orientation.Up) // de tegenstander heeft een hogere hoogte; bovenop de assa
+                            if (info.Position.Y < current.Position.Y && current.Orientation == Orientation.North) // de tegenstander heeft een hogere hoogte; bovenop de assa
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Ninja)
+                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
                                 {
                                     collision = true;
                                 }
@@ -202,10 +202,10 @@ namespace Bots
                                 }
                             }
 
-                            else if (info.Position.Y > current.Position.Y && current.Orientation == Orientation.Down)
+                            else if (info.Position.Y > current.Position.Y && current.Orientation == Orientation.South)
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Ninja)
+                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
                                 {
                                     collision = true;
                                 }
@@ -217,10 +217,10 @@ namespace Bots
                         }
                         else if (info.Position.Y == current.Position.Y && Math.Abs(info.Position.X - current.Position.X) <= 10)
                         {
-                            if (info.Position.X < current.Position.X && current.Orientation == Orientation.Left)
+                            if (info.Position.X < current.Position.X && current.Orientation == Orientation.West)
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Ninja)
+                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
                                 {
                                     collision = true;
                                 }
@@ -229,10 +229,10 @@ namespace Bots
                                     nextToEnemy = Math.Abs(info.Position.X - current.Position.X);
                                 }
                             }
-                            else if (info.Position.X > current.Position.X && current.Orientation == Orientation.Right)
+                            else if (info.Position.X > current.Position.X && current.Orientation == Orientation.East)
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Ninja)
+                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
                                 {
                                     collision = true;
                                 }
@@ -276,9 +276,9 @@ namespace Bots
                                 else
                                 {
                                     if ((Position.ManhattenDistance(current.Position, target) > 5))
-                                        move = Move.TurnRight;
+                                        move = Move.RIGHT;
                                     else
-                                        move = Move.Forward;
+                                        move = Move.FORWARD;
                                 }
                             }
                         }
@@ -296,12 +296,12 @@ namespace Bots
                                     if (info.Position.X == current.Position.X || info.Position.Y == current.Position.Y)
                                     {
                                         move = kiesMove(info.Position, current.Position, current.Orientation);
-                                        if (move == Move.TurnAround)
-                                            move = Move.TurnRight;
+                                        if (move == Move.BACK)
+                                            move = Move.RIGHT;
                                         
                                     }
                                     else
-                                        move = Move.Idle;
+                                        move = Move.HOLD;
                                 }
                             }
                         }
@@ -318,7 +318,7 @@ namespace Bots
                         move = stapPositie(gameState);
                         if (Position.ManhattenDistance(current.Position, target) < 2)
                         {
-                            move = Move.Idle;
+                            move = Move.HOLD;
                         }
                     }
                 }
@@ -328,7 +328,7 @@ namespace Bots
             if (afgelopenPosities.Count > 20)
                 afgelopenPosities.RemoveAt(0);
 
-            if(move != Move.Idle && !attack)
+            if(move != Move.HOLD && !attack)
                 afgelopenPosities.Add(current.Position);
 
             int blocked = 0;

@@ -134,7 +134,7 @@ namespace Bots
                     {
                         Console.WriteLine("Captured crystal at: " + scoreEvent.Position.ToString());
                         CalculateMaps.maps.Remove(scoreEvent.Position);
-                        setup.Map[target.X, target.Y] = TileType.NotCrystal;
+                        setup.Map[target.X, target.Y] = TileType.Floor;
                     }
                     target = CalculateMaps.GetFirstCrystal(self.Position);
                     if (target.X == -1 && target.Y == -1)
@@ -155,7 +155,7 @@ namespace Bots
                     {
                         Console.WriteLine("Captured crystal at: " + scoreEvent.Position.ToString());
                         CalculateMaps.maps.Remove(scoreEvent.Position);
-                        setup.Map[scoreEvent.Position.X, scoreEvent.Position.Y] = TileType.NotCrystal;
+                        setup.Map[scoreEvent.Position.X, scoreEvent.Position.Y] = TileType.Floor;
                     }
                 }
                 else if (scoreEvent.TeamId == setup.TeamNumber)

@@ -267,11 +267,11 @@ namespace Bots
             value ??= string.Empty;
             // Single quotes are the default wrapper, used only when the text has no single quote
             // inside.
-            if (!value.Contains('\''))
+            if (!value.Contains("'"))
             {
                 return "'" + value + "'";
             }
-            if (!value.Contains('"'))
+            if (!value.Contains("\""))
             {
                 return "\"" + value + "\"";
             }

@@ -20,8 +20,8 @@ namespace Bots
             //Kies een rol en start
             TeamRole role;
             if (bots[0] > bots[1] && bots[0] > bots[2]) role = TeamRole.Leader; 
-            else if (bots[0] > bots[1] || bots[0] > bots[2]) role = TeamRole.Guard;
-            else role = TeamRole.Scout;
+            else if (bots[0] > bots[1] || bots[0] > bots[2]) role = TeamRole.Guard1;
+            else role = TeamRole.Guard2;
 
             TeamName += bots.Max().ToString();
             if (role == TeamRole.Leader)
