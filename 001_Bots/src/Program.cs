@@ -3,6 +3,7 @@ using RidR.Protocol;
 using System;
 using System.Linq;
 using System.Net.Sockets;
+using System.Windows.Forms;
 
 namespace Bots
 {
@@ -12,6 +13,13 @@ namespace Bots
 
         static void Main(string[] args)
         {
+            //Zonder argumenten: het bedieningspaneel
+            if (args.Length == 0)
+            {
+                Application.Run(new Form1());
+                return;
+            }
+
             //Start de bots
             int[] bots = new int[3];
             for (int i = 0; i < 3; i++) bots[i] = int.Parse(args[i]);
