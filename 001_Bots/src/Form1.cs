@@ -246,7 +246,7 @@ namespace Bots
                 using var engine = new TesseractEngine(tessdataPath, "chi_tra", EngineMode.Default);
 
                 //框出文字範圍
-                engine.SetVariable("tessedit_pageseg_mode", "11");
+                engine.DefaultPageSegMode = PageSegMode.SparseText;
 
                 // 設置保存路徑
                 string outputDirectory = @"C:\img";
