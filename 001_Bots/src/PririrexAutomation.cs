@@ -47,12 +47,13 @@ namespace Bots
 
             driver.Navigate().GoToUrl("https://core.pririrex.example/Admin/Login");
             // The one-second pauses give the login page time to render before the fields are
-            // filled and submitted.
+            // filled and submitted, and the sign-in time to finish before the next page is opened.
             await Task.Delay(1000);
             driver.FindElement(By.Id("Email")).SendKeys(email);
             driver.FindElement(By.Id("UserPassword")).SendKeys(pswd);
             await Task.Delay(1000);
             driver.FindElement(By.Id("submitButton")).Click();
+            await Task.Delay(1000);
         }
         // Close webdriver
         public void Close()

@@ -36,16 +36,17 @@ namespace Bots.Tests
             return process;
         }
 
-        static bool WaitFor(StringBuilder output, string text, Stopwatch clock)
+        static string Read(StringBuilder output)
         {
-            while (clock.Elapsed < TimeSpan.FromSeconds(60))
-            {
-                lock (output)
-                    if (output.ToString().Contains(text))
-                        return true;
+            lock (output)
+                return output.ToString();
+        }
+
+        static void WaitFor(StringBuilder output, string text, Stopwatch clock)
+        {
+            while (!Read(output).Contains(text) && clock.Elapsed < TimeSpan.FromSeconds(60))
                 Thread.Sleep(100);
-            }
-            return false;
+            Assert.True(Read(output).Contains(text), text + " not seen in:\n" + Read(output));
         }
 
         [Fact]
@@ -59,41 +60,47 @@ namespace Bots.Tests
             try
             {
                 processes.Add(Start("RidRServer.exe", "game.settings", serverOutput));
-                Assert.True(WaitFor(serverOutput, "waiting for 2 teams", clock), serverOutput.ToString());
+                WaitFor(serverOutput, "waiting for 2 teams", clock);
                 for (int team = 0; team < 2; team++)
                 {
                     int a = 15301 + team * 10, b = a + 1, c = a + 2;
                     var pair = new[] { new StringBuilder(), new StringBuilder() };
                     processes.Add(Start("Bots.exe", $"{a} {b} {c} 127.0.0.1:4444", pair[0]));
                     processes.Add(Start("Bots.exe", $"{b} {a} {c} 127.0.0.1:4444", pair[1]));
-                    Assert.All(pair, o => Assert.True(WaitFor(o, "Started Listening!", clock), o.ToString()));
+                    Assert.All(pair, o => WaitFor(o, "Started Listening!", clock));
                     guards.AddRange(pair);
                     leaders.Add(new StringBuilder());
                     processes.Add(Start("Bots.exe", $"{c} {a} {b} 127.0.0.1:4444", leaders[team]));
                 }
                 foreach (var output in guards.Concat(leaders))
-                    Assert.True(WaitFor(output, "Het is afgelopen!", clock), output.ToString());
+                    WaitFor(output, "Het is afgelopen!", clock);
             }
             finally
             {
                 foreach (var process in processes)
                 {
-                    if (!process.HasExited)
+                    try
+                    {
                         process.Kill();
+                    }
+                    catch (Exception)
+                    {
+                        // it ended by itself (the server does, after the game)
+                    }
                     process.WaitForExit();
                 }
             }
 
-            foreach (var output in guards.Concat(leaders).Select(o => o.ToString()))
+            foreach (var output in guards.Concat(leaders).Select(Read))
             {
                 foreach (var line in new[] { "Botcode: ", "Info gelezen.", "Map gelezen.", "Startposities ontvangen.", "Positie gekozen!", "Target: ",
                     "heeft gewonnen!", "De scores zijn:", "Spel duurde", "scoorde het eerste" })
                     Assert.Contains(line, output);
                 Assert.Equal(6, output.Split('\n').Count(l => l.StartsWith("Robot: ")));
             }
-            Assert.All(guards, o => Assert.Contains("MESSAGE FROM LEADER: ", o.ToString()));
-            Assert.Contains(leaders, o => o.ToString().Contains("Captured crystal at: "));
-            Assert.All(leaders, o => Assert.Contains("NEW TARGET: ", o.ToString()));
+            Assert.All(guards, o => Assert.Contains("MESSAGE FROM LEADER: ", Read(o)));
+            Assert.Contains(leaders, o => Read(o).Contains("Captured crystal at: "));
+            Assert.All(leaders, o => Assert.Contains("NEW TARGET: ", Read(o)));
         }
 
         [Fact]
