@@ -52,6 +52,7 @@ namespace RidRServer
     {
         static readonly ConcurrentQueue<Tuple<Robot, string>> inbox = new ConcurrentQueue<Tuple<Robot, string>>();
         static readonly AutoResetEvent received = new AutoResetEvent(false);
+        static CountdownEvent open;
 
         static void Main(string[] args)
         {
@@ -89,6 +90,7 @@ namespace RidRServer
             }
             listener.Stop();
             robots = robots.Where(r => robots.Count(o => o.Team == r.Team) == 3).ToList();
+            open = new CountdownEvent(robots.Count);
 
             foreach (var robot in robots)
             {
@@ -97,7 +99,7 @@ namespace RidRServer
                 robot.Send(ServerProtocolHelper.FormatMapCommandList(map));
                 robot.Send(ServerProtocolHelper.FormatStartPositionCommandList(sets));
                 var r = robot;
-                new Thread(() => { string line; while ((line = ReadLine(r)) != null) { inbox.Enqueue(Tuple.Create(r, line)); received.Set(); } }) { IsBackground = true }.Start();
+                new Thread(() => { string line; while ((line = ReadLine(r)) != null) { inbox.Enqueue(Tuple.Create(r, line)); received.Set(); } open.Signal(); }) { IsBackground = true }.Start();
             }
 
             // Placing: a team holds the first start set it is placed in.
@@ -212,6 +214,10 @@ namespace RidRServer
                     robot.Send(ServerProtocolHelper.FormatRobotStatCommand(r.Code, (float)Math.Round(r.Messages * 60000.0 / elapsed, 1), r.Walked, r.Fired, r.Hits, r.BeenHit));
             }
             Console.WriteLine("Game over. Winner: team " + winner + ", scores " + string.Join(" ", scores));
+
+            // A robot that is still behind reads its results only after its last answers: keep reading
+            // every connection until its robot has closed it, so that none ends with a reset.
+            open.Wait();
         }
 
         static string ReadLine(Robot robot)

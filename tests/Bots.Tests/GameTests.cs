@@ -85,7 +85,7 @@ namespace Bots.Tests
                     }
                     catch (Exception)
                     {
-                        // it ended by itself (the server does, after the game)
+                        // it ended by itself
                     }
                     process.WaitForExit();
                 }
