@@ -8,6 +8,9 @@ using System.Threading.Tasks;
 using OpenQA.Selenium;
 using Xunit;
 
+// The panel's tests share one browser (PririrexAutomation.GetInstance) and the message boxes of Application.OpenForms.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Bots.Tests
 {
     // Needs a display, stubs/bin first on PATH and the stand-in sites running: test.sh sets these up.
@@ -48,6 +51,27 @@ namespace Bots.Tests
                 Assert.Equal("32.435", await bot.ExchangeRateSearch("美金", "本行現金賣出"));
                 Assert.Equal("0.2079", await bot.ExchangeRateSearch("日圓", "本行即期買入"));
                 Assert.StartsWith("找不到指定的元素：", await bot.ExchangeRateSearch("", ""));
+            }
+            finally
+            {
+                bot.Close();
+            }
+        }
+
+        [Fact]
+        public void SwaggerApiAuthorizesTheSwaggerPageWithTheTokenFromAuthLogin()
+        {
+            var bot = PririrexAutomation.GetInstance();
+            try
+            {
+                // SwaggerAPI returns at its 5-minute display, after its last click; the browser is closed before that ends.
+                var shown = bot.SwaggerAPI();
+                Assert.False(shown.IsFaulted, shown.Exception?.ToString());
+                var page = (IJavaScriptExecutor)Driver(bot);
+                var token = (string)page.ExecuteScript("var a = ui.authSelectors.authorized().toJS(); return a.Bearer ? a.Bearer.value : null;");
+                Assert.NotNull(token);
+                var profile = (string)page.ExecuteAsyncScript("var done = arguments[1]; fetch('/Member/Profile', { headers: { Authorization: 'Bearer ' + arguments[0] } }).then(r => r.text()).then(done);", token);
+                Assert.Equal("{\"email\":\"service@pririrex.example\"}", profile);
             }
             finally
             {
