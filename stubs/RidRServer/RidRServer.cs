@@ -52,7 +52,6 @@ namespace RidRServer
     {
         static readonly ConcurrentQueue<Tuple<Robot, string>> inbox = new ConcurrentQueue<Tuple<Robot, string>>();
         static readonly AutoResetEvent received = new AutoResetEvent(false);
-        static CountdownEvent open;
 
         static void Main(string[] args)
         {
@@ -90,7 +89,7 @@ namespace RidRServer
             }
             listener.Stop();
             robots = robots.Where(r => robots.Count(o => o.Team == r.Team) == 3).ToList();
-            open = new CountdownEvent(robots.Count);
+            var open = new CountdownEvent(robots.Count);
 
             foreach (var robot in robots)
             {
@@ -208,7 +207,7 @@ namespace RidRServer
             {
                 robot.Send(ServerProtocolHelper.FormatWinCommand(winner),
                     ServerProtocolHelper.FormatScoreCommand(scores[0], scores[1], scores[2], scores[3]),
-                    ServerProtocolHelper.FormatGameTimeCommand((int)clock.ElapsedMilliseconds),
+                    ServerProtocolHelper.FormatGameTimeCommand(elapsed),
                     ServerProtocolHelper.FormatFirstToScoreCommand(firstTeam, firstTime));
                 foreach (var r in robots)
                     robot.Send(ServerProtocolHelper.FormatRobotStatCommand(r.Code, (float)Math.Round(r.Messages * 60000.0 / elapsed, 1), r.Walked, r.Fired, r.Hits, r.BeenHit));
