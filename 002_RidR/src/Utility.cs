@@ -12,7 +12,7 @@ namespace RidR
             out int gameThreads)
         {
             FileStream fs = new FileStream(settingsPath, FileMode.Open, FileAccess.Read);
-            StreamReader sr = new StreamReader(fs);
+            using StreamReader sr = new StreamReader(fs);
 
             portNumber = Int32.Parse(sr.ReadLine());
             roundTime = Int32.Parse(sr.ReadLine());
@@ -48,7 +48,7 @@ namespace RidR
         public static void ReadMapFile(string mapPath, out TileType[,] map, out IList<StartPositionSet> startPositions)
         {
             FileStream fs = new FileStream(mapPath, FileMode.Open, FileAccess.Read);
-            StreamReader sr = new StreamReader(fs);
+            using StreamReader sr = new StreamReader(fs);
 
             var sizes = sr.ReadLine().Split();
 
