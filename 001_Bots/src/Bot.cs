@@ -218,7 +218,16 @@ namespace Bots
 
 
                 Console.WriteLine("Proposing positie: " + startSet.PositionID + " " + startPos);
-                client.Send(ClientProtocolHelper.FormatStartPosCommand(startSet.PositionID, startPos, Orientation.North));
+                try
+                {
+                    client.Send(ClientProtocolHelper.FormatStartPosCommand(startSet.PositionID, startPos, Orientation.North));
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.ToString());
+                    gelukt = false;
+                    break;
+                }
 
                 type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
                 Console.WriteLine(type.ToString());
@@ -245,6 +254,7 @@ namespace Bots
                     case ServerMessageType.False:
                         {
                             Console.WriteLine("Verkeerde positie gekozen.");
+                            test++;
                         }
                         break;
 
@@ -338,7 +348,7 @@ namespace Bots
                     if (!test)
                     {
                         Console.WriteLine("Unknown bericht ontvangen.");
-                        remaining = 0; Console.WriteLine(hm);
+                        remaining = 0; Console.WriteLine(String.Join(" ", hm));
                         setup.setWin = true;
                         continue;
                     }
@@ -427,7 +437,7 @@ namespace Bots
                         case ServerMessageType.Unknown:
                             {
                                 Console.WriteLine("Unknown bericht ontvangen.");
-                                remaining = 0; Console.WriteLine(hm);
+                                remaining = 0; Console.WriteLine(String.Join(" ", hm));
                                 setup.setWin = true;
                             }
                             break;
@@ -435,7 +445,7 @@ namespace Bots
                         default:
                             {
                                 Console.WriteLine("Unknown bericht ontvangen.");
-                                remaining = 0; Console.WriteLine(hm);
+                                remaining = 0; Console.WriteLine(String.Join(" ", hm));
                                 setup.setWin = true;
                             }
                             break;

@@ -45,9 +45,8 @@ namespace Bots
             }
             catch
             {
-                Console.WriteLine("Er kon geen verbinding gemaakt worden, retrying in 1.");
-                Thread.Sleep(1000);
-                Send(msg);
+                Console.WriteLine("Er kon geen verbinding gemaakt worden.");
+                throw;
             }
         }
 

@@ -52,7 +52,7 @@ namespace Bots
         public void ShowResultMessage(string result, string title = "")
         {
             // 創建一個看不見的隱藏母視窗
-            var parentForm = new Form
+            using var parentForm = new Form
             {
                 TopMost = true,
                 StartPosition = FormStartPosition.CenterScreen
@@ -64,7 +64,7 @@ namespace Bots
 
         public DialogResult ShowEventResultMessage(string result)
         {
-            var parentForm = new Form
+            using var parentForm = new Form
             {
                 TopMost = true,
                 StartPosition = FormStartPosition.CenterScreen
@@ -183,14 +183,15 @@ namespace Bots
         private async void bt_OCR_Click(object sender, EventArgs e)
         {
             PririrexAutomation bot = PririrexAutomation.GetInstance();
-            Image photo = await bot.GetImageAsync();
+            using Image photo = await bot.GetImageAsync();
             // The rectangle (0, 0, 500, 500) goes to CropImage before preprocessing.
-            Bitmap cropped = bot.CropImage(photo, new Rectangle(0, 0, 500, 500));
+            using Bitmap cropped = bot.CropImage(photo, new Rectangle(0, 0, 500, 500));
 
             //使用OCR
             Bitmap PreprocessImaged = PreprocessImage(cropped);
             string result = RunOCRFromBitmap(PreprocessImaged);
             ShowResultMessage(result, "辨識文字");
+            pictureBox1.Image?.Dispose();
             pictureBox1.Image = PreprocessImaged;
             pictureBox1.SizeMode = PictureBoxSizeMode.Zoom;
             // The folder named in this label is the same one RunOCRFromBitmap writes to.

@@ -34,7 +34,8 @@ namespace Bots
                 Console.WriteLine("Started Listening!");
                 TcpListener tcpListener = new TcpListener(IPAddress.Any, this.bots[0]);
                 tcpListener.Start();
-                TcpClient tcpClient = tcpListener.AcceptTcpClient();
+                using TcpClient tcpClient = tcpListener.AcceptTcpClient();
+                tcpListener.Stop();
                 Console.WriteLine("Verbinding gemaakt met Leader!");
                 leader = new Client(tcpClient);
                 verbondenMetLeader = true;
@@ -186,13 +187,13 @@ namespace Bots
             {
                 foreach (RobotInfo info in gameState.Robots)
                 {
-                    if (info.Team != setup.TeamNumber) // alleen vijanden
+                    if (info.BotCode != robotCode) // vijanden, en vrienden die in de vuurlijn staan
                         if (info.Position.X == current.Position.X && Math.Abs(info.Position.Y - current.Position.Y) <= 10) // Zien we ze op hetzelfde punt op de horizontale as, en niet te ver weg?
                         {
-                            if (info.Position.Y < current.Position.Y && current.Orientation == Orientation.North) // de tegenstander heeft een hogere hoogte; bovenop de assa
+                            if (info.Position.Y < current.Position.Y && current.Orientation == Orientation.North) // de robot heeft een hogere hoogte; bovenop de assa
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
+                                if (info.Team == setup.TeamNumber)
                                 {
                                     collision = true;
                                 }
@@ -205,7 +206,7 @@ namespace Bots
                             else if (info.Position.Y > current.Position.Y && current.Orientation == Orientation.South)
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
+                                if (info.Team == setup.TeamNumber)
                                 {
                                     collision = true;
                                 }
@@ -220,7 +221,7 @@ namespace Bots
                             if (info.Position.X < current.Position.X && current.Orientation == Orientation.West)
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
+                                if (info.Team == setup.TeamNumber)
                                 {
                                     collision = true;
                                 }
@@ -232,7 +233,7 @@ namespace Bots
                             else if (info.Position.X > current.Position.X && current.Orientation == Orientation.East)
                             {
                                 attack = true;
-                                if (info.Team == setup.TeamNumber && info.TeamRole == TeamRole.Guard1)
+                                if (info.Team == setup.TeamNumber)
                                 {
                                     collision = true;
                                 }
@@ -293,12 +294,12 @@ namespace Bots
                             {
                                 foreach (RobotInfo info in gameState.Robots)
                                 {
-                                    if (info.Position.X == current.Position.X || info.Position.Y == current.Position.Y)
+                                    if (info.BotCode != robotCode && (info.Position.X == current.Position.X || info.Position.Y == current.Position.Y))
                                     {
                                         move = kiesMove(info.Position, current.Position, current.Orientation);
                                         if (move == Move.BACK)
                                             move = Move.RIGHT;
-                                        
+                                        break;
                                     }
                                     else
                                         move = Move.HOLD;

@@ -51,12 +51,12 @@ namespace Bots
         {
             while (!setup.setWin)
             {
+                Monitor.Enter(queue);
                 while (queue.IsEmpty)
                 {
-                    Monitor.Enter(queue);
                     Monitor.Wait(queue);
-                    Monitor.Exit(queue);
                 }//Queue wordt elke iteratie leeggemaakt
+                Monitor.Exit(queue);
                 string bericht;
                 queue.TryDequeue(out bericht);
                 verstuur(bericht, 0);

@@ -143,7 +143,7 @@ namespace Bots
             {
                 try
                 {
-                    return apiBlock.FindElement(By.XPath("//tr[@data-param-name='password']//input"));
+                    return apiBlock.FindElement(By.XPath(".//tr[@data-param-name='password']//input"));
                 }
                 catch { return null; }
             });
@@ -290,10 +290,9 @@ namespace Bots
                 Screenshot screenshot = ((ITakesScreenshot)driver).GetScreenshot();
 
                 // 轉換為 Bitmap 並返回
-                using (MemoryStream ms = new MemoryStream(screenshot.AsByteArray))
-                {
-                    return System.Drawing.Image.FromStream(ms);
-                }
+                // The image reads from its stream for as long as it lives, so the stream is left open.
+                MemoryStream ms = new MemoryStream(screenshot.AsByteArray);
+                return System.Drawing.Image.FromStream(ms);
             }
             catch (WebDriverException)
             {
@@ -304,7 +303,7 @@ namespace Bots
         public System.Drawing.Bitmap CropImage(System.Drawing.Image source, System.Drawing.Rectangle cropArea)
         {
             // Cropping works on a copy, so the source image is left unchanged.
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(source);
+            using System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(source);
             // cropArea has to lie inside the bitmap's bounds, or Clone throws.
             return bmp.Clone(cropArea, bmp.PixelFormat);
         }

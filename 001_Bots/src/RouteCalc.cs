@@ -45,7 +45,6 @@ namespace Bots
                     }
                 }
                 oldStops = new List<Position>(newStops);
-                distance++;
             }
             temp[crystal.X, crystal.Y] = 0;
             lock (CalculateMaps.maps)

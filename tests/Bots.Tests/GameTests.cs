@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using RidR;
+using RidR.Protocol;
 using Xunit;
 
 namespace Bots.Tests
@@ -101,6 +106,101 @@ namespace Bots.Tests
             Assert.All(guards, o => Assert.Contains("MESSAGE FROM LEADER: ", Read(o)));
             Assert.Contains(leaders, o => Read(o).Contains("Captured crystal at: "));
             Assert.All(leaders, o => Assert.Contains("NEW TARGET: ", Read(o)));
+        }
+
+        // A bot's Client and the socket at the other end of its connection.
+        static (Client, TcpClient) Connect()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var own = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            var peer = listener.AcceptTcpClient();
+            listener.Stop();
+            return (new Client(own), peer);
+        }
+
+        // One game step of Guard1 of team 0, standing at (5, 5) on its target; returns the line it sends.
+        static string GuardStep(bool command, Orientation facing, params RobotInfo[] others)
+        {
+            var guard = (Guard)FormatterServices.GetUninitializedObject(typeof(Guard));
+            var (client, peer) = Connect();
+            var self = new RobotInfo(0, TeamRole.Guard1, new Position(5, 5), facing);
+            var values = new Dictionary<string, object> { { "setup", new Setup() }, { "client", client }, { "command", command },
+                { "target", self.Position }, { "robotCode", self.BotCode }, { "afgelopenPosities", new List<Position>() } };
+            foreach (var value in values)
+                (typeof(Guard).GetField(value.Key, BindingFlags.NonPublic | BindingFlags.Instance) ?? typeof(Bot).GetField(value.Key)
+                    ?? typeof(Bot).GetField(value.Key, BindingFlags.NonPublic | BindingFlags.Instance)).SetValue(guard, value.Value);
+            var state = new GameState { MoveCode = 7, Robots = new[] { self }.Concat(others).ToList(), Lasers = new List<LaserRange>() };
+            typeof(Guard).GetMethod("gameStep", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(guard, new object[] { state });
+            using (peer)
+                return new StreamReader(peer.GetStream()).ReadLine();
+        }
+
+        [Fact]
+        public void GuardFiresAtAnEnemyInItsLineButNotThroughAFriend()
+        {
+            var enemy = new RobotInfo(1, TeamRole.Leader, new Position(5, 1), Orientation.South);
+            var friend = new RobotInfo(0, TeamRole.Leader, new Position(5, 3), Orientation.East);
+            Assert.Equal(ClientProtocolHelper.FormatShootCommand(4, 7), GuardStep(true, Orientation.North, enemy));
+            Assert.Equal(ClientProtocolHelper.FormatMoveCommand(Move.FORWARD, 7), GuardStep(true, Orientation.North, friend, enemy));
+        }
+
+        [Fact]
+        public void SentryAtItsPostTurnsToTheRobotOnItsAxis()
+        {
+            var north = new RobotInfo(1, TeamRole.Leader, new Position(5, 2), Orientation.South);
+            var offAxis = new RobotInfo(1, TeamRole.Guard2, new Position(8, 9), Orientation.West);
+            Assert.Equal(ClientProtocolHelper.FormatMoveCommand(Move.LEFT, 7), GuardStep(false, Orientation.East, north, offAxis));
+        }
+
+        [Fact]
+        public void SendFailsOnceTheOtherSideHasClosedTheConnection()
+        {
+            var (client, peer) = Connect();
+            peer.Client.LingerState = new LingerOption(true, 0);
+            peer.Close();
+            var sending = Task.Run(() => { for (int i = 0; i < 100; i++) { client.Send("MOVE 4 7"); Thread.Sleep(10); } });
+            Assert.True(sending.ContinueWith(t => { }).Wait(TimeSpan.FromSeconds(10)), "Send is still retrying");
+            Assert.IsType<IOException>(sending.Exception?.InnerException);
+        }
+
+        [Fact]
+        public void ABotToldItsStartPositionIsWrongProposesTheNextSet()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var output = new StringBuilder();
+            var bot = Start("Bots.exe", "15403 15401 15402 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, output);
+            try
+            {
+                var accept = listener.AcceptTcpClientAsync();
+                Assert.True(accept.Wait(TimeSpan.FromSeconds(60)), Read(output));
+                using var server = accept.Result;
+                server.ReceiveTimeout = 60000;
+                var reader = new StreamReader(server.GetStream());
+                var writer = new StreamWriter(server.GetStream()) { AutoFlush = true };
+                int Proposed()
+                {
+                    ServerProtocolHelper.GetMessageType(reader.ReadLine(), out var args, out _);
+                    ServerProtocolHelper.ReadStartPosCommand(args, out int id, out _, out _);
+                    return id;
+                }
+
+                reader.ReadLine(); // PLAY
+                var sets = new[] { 1, 2 }.Select(id => new StartPositionSet { PositionID = id, P1 = new Position(0, id), P2 = new Position(1, id), P3 = new Position(2, id) }).ToList();
+                foreach (var line in new[] { ServerProtocolHelper.FormatAcknowledgeCommand(), ServerProtocolHelper.FormatTeamCommand(1, 0), ServerProtocolHelper.FormatInfoCommand(20000, 5, 3, 2, 1000) }
+                    .Concat(ServerProtocolHelper.FormatMapCommandList(new TileType[4, 4])).Concat(ServerProtocolHelper.FormatStartPositionCommandList(sets)))
+                    writer.WriteLine(line);
+                Assert.Equal(1, Proposed());
+                writer.WriteLine(ServerProtocolHelper.FormatFalseCommand());
+                Assert.Equal(2, Proposed());
+            }
+            finally
+            {
+                bot.Kill();
+                bot.WaitForExit();
+                listener.Stop();
+            }
         }
 
         [Fact]
