@@ -128,8 +128,7 @@ namespace Bots.Tests
             var values = new Dictionary<string, object> { { "setup", new Setup() }, { "client", client }, { "command", command },
                 { "target", self.Position }, { "robotCode", self.BotCode }, { "afgelopenPosities", new List<Position>() } };
             foreach (var value in values)
-                (typeof(Guard).GetField(value.Key, BindingFlags.NonPublic | BindingFlags.Instance) ?? typeof(Bot).GetField(value.Key)
-                    ?? typeof(Bot).GetField(value.Key, BindingFlags.NonPublic | BindingFlags.Instance)).SetValue(guard, value.Value);
+                typeof(Guard).GetField(value.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(guard, value.Value);
             var state = new GameState { MoveCode = 7, Robots = new[] { self }.Concat(others).ToList(), Lasers = new List<LaserRange>() };
             typeof(Guard).GetMethod("gameStep", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(guard, new object[] { state });
             using (peer)
