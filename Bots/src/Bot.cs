@@ -24,8 +24,8 @@ namespace Bots
 
         protected Boolean command = true;
 
-        protected AutoResetEvent autoreset;
-        protected AutoResetEvent resetAuto;
+        protected AutoResetEvent leaderConnected;
+        protected AutoResetEvent mapsCalculated;
 
         public String robotCode;
 
@@ -38,8 +38,8 @@ namespace Bots
 
         public Bot(Int32[] bots, TeamRole role, String ipAdres, Int32 poort)
         {
-            autoreset = new AutoResetEvent(false);
-            resetAuto = new AutoResetEvent(false);
+            leaderConnected = new AutoResetEvent(false);
+            mapsCalculated = new AutoResetEvent(false);
 
             this.bots = bots;
             this.role = role;
@@ -115,7 +115,7 @@ namespace Bots
 
                     String[] teams = new String[5] { "Atilla", "Mithridates", "Xerxes", "Sauron", "Zwartbaard" };
 
-                    if (setup.TeamNumber < 5 && setup.TeamNumber > -1)
+                    if (setup.TeamNumber < teams.Length && setup.TeamNumber > -1)
                     {
                         Console.Title = Console.Title + " " + teams[setup.TeamNumber] + " " + setup.TeamNumber;
                     }
@@ -175,29 +175,29 @@ namespace Bots
             if (gelukt)
             {
 
-                CalculateMaps.resetAuto = resetAuto;
+                CalculateMaps.mapsCalculated = mapsCalculated;
                 CalculateMaps.setup = setup;
                 new Thread(new ThreadStart(CalculateMaps.GetMaps)).Start();
                 while (!CalculateMaps.Done)
                 {
-                    resetAuto.WaitOne();
+                    mapsCalculated.WaitOne();
                 }
 
 
                 while (!verbondenMetLeader)
                 {
-                    autoreset.WaitOne();
+                    leaderConnected.WaitOne();
                 }
             }
 
 
             Boolean pick = false;
-            int test = 0;
+            int setIndex = 0;
             while (!pick && gelukt)
             {
 
 
-                StartPositionSet startSet = setup.Starts[test];
+                StartPositionSet startSet = setup.Starts[setIndex];
 
                 Position startPos;
 
@@ -248,13 +248,13 @@ namespace Bots
 
                     case ServerMessageType.Nak:
                         Console.WriteLine("NAK");
-                        test++;
+                        setIndex++;
                         break;
 
                     case ServerMessageType.False:
                         {
                             Console.WriteLine("Verkeerde positie gekozen.");
-                            test++;
+                            setIndex++;
                         }
                         break;
 
@@ -269,8 +269,8 @@ namespace Bots
                         pick = true;
                         break;
                 }
-                if (test >= setup.Starts.Count)
-                    test = 0;
+                if (setIndex >= setup.Starts.Count)
+                    setIndex = 0;
             }
             if (!setup.Disqualified)
             {
@@ -279,10 +279,8 @@ namespace Bots
                     try
                     {
                         ClientProtocolHelper.ReadStartCommand(client.ReadServerMessage(), out number);
-                        Random random = new Random();
 
-                        Move nextMove;
-                        nextMove = Move.HOLD;
+                        Move nextMove = Move.HOLD;
 
                         client.Send(ClientProtocolHelper.FormatMoveCommand(nextMove, number));
                         type = ClientProtocolHelper.GetMessageType(client.Read(), out data, out messageValidity);
@@ -292,10 +290,10 @@ namespace Bots
                         try
                         {
 
-                            GameState test2 = client.ReadGameState(data);
+                            GameState firstState = client.ReadGameState(data);
 
                             RobotInfo r = new RobotInfo();
-                            foreach (RobotInfo info in test2.Robots)
+                            foreach (RobotInfo info in firstState.Robots)
                                 if (info.BotCode == robotCode)
                                     r = info;
 
@@ -303,10 +301,10 @@ namespace Bots
                             target = CalculateMaps.GetFirstCrystal(r.Position);
                             Console.WriteLine("Target: " + target);
 
-                            RouteCalc test3 = new RouteCalc(setup.startpositie, new Position(setup.Map.GetLength(0), setup.Map.GetLength(1)));
+                            RouteCalc routeCalc = new RouteCalc(setup.startpositie, new Position(setup.Map.GetLength(0), setup.Map.GetLength(1)));
 
-                            new Thread(test3.calculateRoutes).Start();
-                            gameStep(test2);
+                            new Thread(routeCalc.calculateRoutes).Start();
+                            gameStep(firstState);
                             new Thread(berichten).Start();
 
                         }
@@ -338,17 +336,17 @@ namespace Bots
             {
                 try
                 {
-                    String[] hm;
-                    Boolean test;
-                    ServerMessageType type = ClientProtocolHelper.GetMessageType(client.Read(), out hm, out test);
+                    String[] args;
+                    Boolean valid;
+                    ServerMessageType type = ClientProtocolHelper.GetMessageType(client.Read(), out args, out valid);
 
                     if (DebugModus)
                         Console.WriteLine("Recieved iets.");
 
-                    if (!test)
+                    if (!valid)
                     {
                         Console.WriteLine("Unknown bericht ontvangen.");
-                        remaining = 0; Console.WriteLine(String.Join(" ", hm));
+                        remaining = 0; Console.WriteLine(String.Join(" ", args));
                         setup.setWin = true;
                         continue;
                     }
@@ -358,27 +356,27 @@ namespace Bots
                         case ServerMessageType.GameState:
                             {
                                 if (DebugModus) Console.WriteLine("Recieved gamestate.");
-                                GameState gameState = client.ReadGameState(hm);
+                                GameState gameState = client.ReadGameState(args);
                                 gameStep(gameState);
                             }
                             break;
 
                         case ServerMessageType.Win:
                             {
-                                Console.WriteLine(type.ToString() + " " + hm[0]);
-                                Int32 test2 = 0;
-                                ClientProtocolHelper.ReadWinCommand(hm, out test2);
+                                Console.WriteLine(type.ToString() + " " + args[0]);
+                                Int32 winner = 0;
+                                ClientProtocolHelper.ReadWinCommand(args, out winner);
 
-                                if (test2 == setup.TeamNumber) Console.WriteLine("Verheug u, wij hebben gewonnen!");
+                                if (winner == setup.TeamNumber) Console.WriteLine("Verheug u, wij hebben gewonnen!");
                                 else Console.WriteLine("Schandalig, wij hebben verloren!");
 
-                                if (test2 < 5 && test2 > -1)
+                                if (winner < teams.Length && winner > -1)
                                 {
-                                    Console.WriteLine("Team " + teams[test2] + " (" + test2 + ") " + "heeft gewonnen!");
+                                    Console.WriteLine("Team " + teams[winner] + " (" + winner + ") " + "heeft gewonnen!");
                                 }
 
                                 else
-                                    Console.WriteLine("Team " + test2 + " heeft gewonnen!");
+                                    Console.WriteLine("Team " + winner + " heeft gewonnen!");
 
                                 setup.setWin = true;
                             }
@@ -393,9 +391,9 @@ namespace Bots
 
                         case ServerMessageType.FirstToScore:
                             Int32 team = 0;
-                            ClientProtocolHelper.ReadFirstToScoreCommand(hm, out team, out time);
+                            ClientProtocolHelper.ReadFirstToScoreCommand(args, out team, out time);
 
-                            if (team < 5 && team > -1)
+                            if (team < teams.Length && team > -1)
                             {
                                 Console.WriteLine("Team " + teams[team] + " (" + team + ") " + "scoorde het eerste na " + time.ToString() + " ms.");
                             }
@@ -406,7 +404,7 @@ namespace Bots
                             break;
 
                         case ServerMessageType.GameTime:
-                            ClientProtocolHelper.ReadGameTimeCommand(hm, out time);
+                            ClientProtocolHelper.ReadGameTimeCommand(args, out time);
                             Console.WriteLine("Spel duurde " + time.ToString() + " ms lang.");
                             break;
 
@@ -418,7 +416,7 @@ namespace Bots
                             Int32 lasersgeraakt = 0;
                             Int32 stunned = 0;
 
-                            ClientProtocolHelper.ReadRobotStatCommand(hm, out botid, out opdrachten, out gelopenvakjes, out lasersgebruikt, out lasersgeraakt, out stunned);
+                            ClientProtocolHelper.ReadRobotStatCommand(args, out botid, out opdrachten, out gelopenvakjes, out lasersgebruikt, out lasersgeraakt, out stunned);
                             Console.WriteLine("Robot: " + botid + " heeft " + opdrachten + " opdrachten per minuut verwerkt, " + gelopenvakjes + " vakjes gelopen, heeft " + lasersgebruikt + " maal zijn laser gebruikt, waarvan " + lasersgeraakt + " robots het slachtoffer zijn geworden, en was zelf " + stunned + "keer geraakt");
                             remaining--;
 
@@ -428,7 +426,7 @@ namespace Bots
 
                             Int32 scoreAtilla = 0, scoreMithridates = 0, scoreXerxes = 0, scoreSauron = 0;
 
-                            ClientProtocolHelper.ReadFinalScoreCommand(hm, out scoreAtilla, out scoreMithridates, out scoreXerxes, out scoreSauron);
+                            ClientProtocolHelper.ReadFinalScoreCommand(args, out scoreAtilla, out scoreMithridates, out scoreXerxes, out scoreSauron);
 
                             Console.WriteLine("Het spel is afgelopen! De scores zijn: " + scoreAtilla + " voor Atilla (0), " + scoreMithridates + " voor , Mithridates (1) " + scoreXerxes + " voor Xerxes (2), " + scoreSauron + " voor Sauron (3)");
 
@@ -437,7 +435,7 @@ namespace Bots
                         case ServerMessageType.Unknown:
                             {
                                 Console.WriteLine("Unknown bericht ontvangen.");
-                                remaining = 0; Console.WriteLine(String.Join(" ", hm));
+                                remaining = 0; Console.WriteLine(String.Join(" ", args));
                                 setup.setWin = true;
                             }
                             break;
@@ -445,7 +443,7 @@ namespace Bots
                         default:
                             {
                                 Console.WriteLine("Unknown bericht ontvangen.");
-                                remaining = 0; Console.WriteLine(String.Join(" ", hm));
+                                remaining = 0; Console.WriteLine(String.Join(" ", args));
                                 setup.setWin = true;
                             }
                             break;
@@ -463,8 +461,7 @@ namespace Bots
 
         protected Move kiesMove(Position target, Position current, Orientation direction)
         {
-            Move best = new Move();
-            best = Move.HOLD;
+            Move best = Move.HOLD;
 
             if (target.X == current.X && target.Y == current.Y)
                 best = Move.HOLD;
@@ -592,8 +589,6 @@ namespace Bots
                 if (target.Y < self.Position.Y)
                     result = new Position(self.Position.X, self.Position.Y - 1);
             }
-
-            Random random = new Random();
 
             if (DebugModus)
                 Console.WriteLine("Volgende stap " + result);

@@ -10,7 +10,7 @@ namespace Bots
     {
         public static Dictionary<Position, int[,]> maps = new Dictionary<Position, int[,]>();
         public static Setup setup;
-        public static AutoResetEvent resetAuto;
+        public static AutoResetEvent mapsCalculated;
         public static bool Done = false;
 
         /// <summary>
@@ -25,15 +25,15 @@ namespace Bots
             Position closestPosition = new Position(-1, -1);
             int distance = int.MaxValue;
 
-            var maps = CalculateMaps.setup.Map;
-            int mapx = maps.GetLength(0);
-            int mapy = maps.GetLength(1);
+            var map = CalculateMaps.setup.Map;
+            int mapx = map.GetLength(0);
+            int mapy = map.GetLength(1);
 
             for(int x=0; x < mapx; x++)
             {
                 for (int y = 0; y < mapy; y++)
                 {
-                    if(maps[x, y] == TileType.Crystal)
+                    if(map[x, y] == TileType.Crystal)
                     {
                         int crystalDistance = Position.ManhattenDistance(new Position(x,y), pos);
                         if(crystalDistance < distance)
@@ -51,14 +51,14 @@ namespace Bots
         public static void GetMaps()
         {
             //Count the crystals
-            var maps = CalculateMaps.setup.Map;
-            int mapx = maps.GetLength(0);
-            int mapy = maps.GetLength(1);
+            var map = CalculateMaps.setup.Map;
+            int mapx = map.GetLength(0);
+            int mapy = map.GetLength(1);
 
             int count = 1;
             for (int x = 0; x < mapx; x++)
                 for (int y = 0; y < mapy; y++)
-                    if (maps[x, y] == TileType.Crystal)
+                    if (map[x, y] == TileType.Crystal)
                         count += 1;
 
             // Prepare the threads
@@ -67,10 +67,10 @@ namespace Bots
             int j = 0;
             for (int x = 0; x < mapx; x++)
                 for (int y = 0; y < mapy; y++)
-                    if (maps[x, y] == TileType.Crystal)
+                    if (map[x, y] == TileType.Crystal)
                     {
-                        var cl = new RouteCalc(new Position(x, y), new Position(mapx, mapy));
-                        threadArray[j] = new Thread(new ThreadStart(cl.calculateRoutes));
+                        var routeCalc = new RouteCalc(new Position(x, y), new Position(mapx, mapy));
+                        threadArray[j] = new Thread(new ThreadStart(routeCalc.calculateRoutes));
                         threadArray[j].Start();
                         j++;
                     }
@@ -80,7 +80,7 @@ namespace Bots
                 threadArray[i].Join();
 
             Done = true;
-            resetAuto.Set(); //Triggers the thread that is waiting
+            mapsCalculated.Set(); //Triggers the thread that is waiting
         }
 
         public static Position GetPath(RobotInfo self, Position target)
@@ -100,8 +100,8 @@ namespace Bots
             }
             catch
             {
-                RouteCalc cl = new RouteCalc(new Position(target.X, target.Y), new Position(setup.Map.GetLength(0), setup.Map.GetLength(1)));
-                cl.calculateRoutes();
+                RouteCalc routeCalc = new RouteCalc(new Position(target.X, target.Y), new Position(setup.Map.GetLength(0), setup.Map.GetLength(1)));
+                routeCalc.calculateRoutes();
                 Console.WriteLine("Recalculating");
                 return GetPath(self, target);
             }

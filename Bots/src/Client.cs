@@ -58,8 +58,7 @@ namespace Bots
         {
             try
             {
-                var memo = clientIn.ReadLine();
-                return memo;
+                return clientIn.ReadLine();
             }
             catch
             {
@@ -75,8 +74,8 @@ namespace Bots
         public string[] ReadServerMessage()
         {
             string[] r;
-            bool redbool;
-            ServerMessageType redMessage = ClientProtocolHelper.GetMessageType(Read(), out r, out redbool);
+            bool valid;
+            ClientProtocolHelper.GetMessageType(Read(), out r, out valid);
             return r;
         }
 

@@ -39,7 +39,7 @@ namespace Bots
                 Console.WriteLine("Verbinding gemaakt met Leader!");
                 leader = new Client(tcpClient);
                 verbondenMetLeader = true;
-                autoreset.Set();
+                leaderConnected.Set();
                 Boolean verder = true;
                 while (verder && !setup.setWin)
                 {
@@ -122,7 +122,7 @@ namespace Bots
         protected override void gameStep(GameState gameState)
         {
             RobotInfo current = new RobotInfo();
-            Move move = new Move();
+            Move move = Move.FORWARD;
 
             if (gameState.TimeOut > 0)
             {
@@ -146,7 +146,7 @@ namespace Bots
             Boolean attack = false;
             Boolean collision = false;
 
-            int nextToEnemy = 0;
+            int range = 0;
 
             foreach (LaserRange info in gameState.Lasers)
             {
@@ -197,9 +197,9 @@ namespace Bots
                                 {
                                     collision = true;
                                 }
-                                if (nextToEnemy < Math.Abs(info.Position.Y - current.Position.Y))
+                                if (range < Math.Abs(info.Position.Y - current.Position.Y))
                                 {
-                                    nextToEnemy = Math.Abs(info.Position.Y - current.Position.Y);
+                                    range = Math.Abs(info.Position.Y - current.Position.Y);
                                 }
                             }
 
@@ -210,9 +210,9 @@ namespace Bots
                                 {
                                     collision = true;
                                 }
-                                if (nextToEnemy < Math.Abs(info.Position.Y - current.Position.Y))
+                                if (range < Math.Abs(info.Position.Y - current.Position.Y))
                                 {
-                                    nextToEnemy = Math.Abs(info.Position.Y - current.Position.Y);
+                                    range = Math.Abs(info.Position.Y - current.Position.Y);
                                 }
                             }
                         }
@@ -225,9 +225,9 @@ namespace Bots
                                 {
                                     collision = true;
                                 }
-                                if (nextToEnemy < Math.Abs(info.Position.X - current.Position.X))
+                                if (range < Math.Abs(info.Position.X - current.Position.X))
                                 {
-                                    nextToEnemy = Math.Abs(info.Position.X - current.Position.X);
+                                    range = Math.Abs(info.Position.X - current.Position.X);
                                 }
                             }
                             else if (info.Position.X > current.Position.X && current.Orientation == Orientation.East)
@@ -237,9 +237,9 @@ namespace Bots
                                 {
                                     collision = true;
                                 }
-                                if (nextToEnemy < Math.Abs(info.Position.X - current.Position.X))
+                                if (range < Math.Abs(info.Position.X - current.Position.X))
                                 {
-                                    nextToEnemy = Math.Abs(info.Position.X - current.Position.X);
+                                    range = Math.Abs(info.Position.X - current.Position.X);
                                 }
                             }
                         }
@@ -250,11 +250,11 @@ namespace Bots
 
             if (!attack  || !command)
             {
-                int nextToFriendly = 0;
+                int enemies = 0;
                 foreach (RobotInfo info in gameState.Robots)
                 {
                     if (info.Team != setup.TeamNumber && Position.ManhattenDistance(info.Position, current.Position) < 20)
-                        nextToFriendly++;
+                        enemies++;
                 }
 
 
@@ -272,7 +272,7 @@ namespace Bots
                         {
                             if (!attack)
                             {
-                                if (nextToFriendly > 0)
+                                if (enemies > 0)
                                     move = moveVoorSchieten(gameState, current);
                                 else
                                 {
@@ -310,7 +310,7 @@ namespace Bots
                 }
                 else
                 {
-                    if (nextToFriendly > 0)
+                    if (enemies > 0)
                     {
                         move = moveVoorSchieten(gameState, current);
                     }
@@ -369,7 +369,7 @@ namespace Bots
             {
                 if (attack)
                 {
-                    String moveCommand = ClientProtocolHelper.FormatShootCommand(nextToEnemy, gameState.MoveCode);
+                    String moveCommand = ClientProtocolHelper.FormatShootCommand(range, gameState.MoveCode);
                     if (DebugModus)
                     {
                         Console.WriteLine("Firing! Take Cover!");
@@ -395,7 +395,7 @@ namespace Bots
 
         public Move moveVoorSchieten(GameState gameState, RobotInfo self)
         {
-            Move move = new Move();
+            Move move = Move.FORWARD;
 
             RobotInfo closestEnemy = new RobotInfo();
             Boolean enemyFound = false;
@@ -421,32 +421,32 @@ namespace Bots
                 {
                     if (self.Position.X > closestEnemy.Position.X)
                     {
-                        Position cheesePuff = new Position();
-                        cheesePuff.X = self.Position.X - 1;
-                        cheesePuff.Y = self.Position.Y;
+                        Position temp = new Position();
+                        temp.X = self.Position.X - 1;
+                        temp.Y = self.Position.Y;
                         
-                        move = kiesMove(cheesePuff, self.Position, self.Orientation);
+                        move = kiesMove(temp, self.Position, self.Orientation);
                     }
                     
                     else if (self.Position.X < closestEnemy.Position.X)
                     {
-                        Position poebie = new Position();
-                        poebie.X = self.Position.X + 1;
-                        poebie.Y = self.Position.Y;
+                        Position temp = new Position();
+                        temp.X = self.Position.X + 1;
+                        temp.Y = self.Position.Y;
 
-                        move = kiesMove(poebie, self.Position, self.Orientation);
+                        move = kiesMove(temp, self.Position, self.Orientation);
                     }
                     else if (self.Position.X == closestEnemy.Position.X)
                     {
-                        Position frituur = new Position();
-                        frituur.X = self.Position.X;
-                        frituur.Y = self.Position.Y;
+                        Position temp = new Position();
+                        temp.X = self.Position.X;
+                        temp.Y = self.Position.Y;
                         if (self.Position.Y > closestEnemy.Position.Y)
-                            frituur.Y -= 1;
+                            temp.Y -= 1;
                         else
-                            frituur.Y += 1;
+                            temp.Y += 1;
 
-                        move = kiesMove(frituur, self.Position, self.Orientation);
+                        move = kiesMove(temp, self.Position, self.Orientation);
                     }
                 }
                 else
