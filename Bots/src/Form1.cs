@@ -77,7 +77,7 @@ namespace Bots
         /// any element with targetClass. It returns true once one appears and false on timeout. The
         /// using declaration quits the driver on every return path.
         /// </summary>
-        public async Task<bool> CheckClassWithHAP(string url, string targetClass)
+        public async Task<bool> CheckClassWithSelenium(string url, string targetClass)
         {
             var options = new ChromeOptions();
             using IWebDriver driver = new ChromeDriver(options);
@@ -96,14 +96,12 @@ namespace Bots
                 WebDriverWait wait = new WebDriverWait(driver, TimeSpan.FromSeconds(5));
 
                 wait.Until(d => {
-                    var elements = d.FindElements(By.ClassName(targetClass));
-                    return elements.Count > 0;
+                    return d.FindElements(By.ClassName(targetClass)).Count > 0;
                 });
 
                 // The search is repeated after the wait, so the result reflects the page as it is
                 // after the wait succeeded.
-                var finalElements = driver.FindElements(By.ClassName(targetClass));
-                return finalElements.Count > 0;
+                return driver.FindElements(By.ClassName(targetClass)).Count > 0;
             }
             catch (WebDriverTimeoutException)
             {
@@ -115,7 +113,7 @@ namespace Bots
         private async void button1_Click(object sender, EventArgs e)
         {
             PririrexAutomation bot = PririrexAutomation.GetInstance();
-            string result = await bot.RunSpringText("https://core.pririrex.example/Game/Spinner");
+            string result = await bot.RunSpinnerText("https://core.pririrex.example/Game/Spinner");
             ShowResultMessage(result, "轉盤結果");
             bot.Close();
         }
@@ -188,11 +186,11 @@ namespace Bots
             using Bitmap cropped = bot.CropImage(photo, new Rectangle(0, 0, 500, 500));
 
             //使用OCR
-            Bitmap PreprocessImaged = PreprocessImage(cropped);
-            string result = RunOCRFromBitmap(PreprocessImaged);
+            Bitmap preprocessed = PreprocessImage(cropped);
+            string result = RunOCRFromBitmap(preprocessed);
             ShowResultMessage(result, "辨識文字");
             pictureBox1.Image?.Dispose();
-            pictureBox1.Image = PreprocessImaged;
+            pictureBox1.Image = preprocessed;
             pictureBox1.SizeMode = PictureBoxSizeMode.Zoom;
             // The folder named in this label is the same one RunOCRFromBitmap writes to.
             lb_OCR.Text = @"處理截圖圖片存放至C:\img";

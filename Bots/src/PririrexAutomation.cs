@@ -60,7 +60,7 @@ namespace Bots
         {
             driver.Quit();
         }
-        public async Task<string> RunSpringText(string url)
+        public async Task<string> RunSpinnerText(string url)
         {
             try
             {
@@ -68,9 +68,7 @@ namespace Bots
                 driver.FindElement(By.Id("spinButton")).Click();
                 // A fixed 5-second pause lets the spin finish before the result text is read.
                 await Task.Delay(5000);
-                WebDriverWait wait = new WebDriverWait(driver, TimeSpan.FromSeconds(5));
-                string selectedText = driver.FindElement(By.Id("selectedName")).Text;
-                return selectedText;
+                return driver.FindElement(By.Id("selectedName")).Text;
             }
             catch (WebDriverTimeoutException)
             {
@@ -120,7 +118,7 @@ namespace Bots
             var tryItOutBtn = wait.Until(driver =>
                 apiBlock.FindElement(By.CssSelector("button.try-out__btn"))
             );
-            ((IJavaScriptExecutor)driver).ExecuteScript("arguments[0].scrollIntoView(true);", tryItOutBtn);
+            driver.ExecuteScript("arguments[0].scrollIntoView(true);", tryItOutBtn);
             // The button is scrolled into view first so the click lands on it once it is shown and
             // enabled.
             wait.Until(driver => tryItOutBtn.Displayed && tryItOutBtn.Enabled);
@@ -236,13 +234,12 @@ namespace Bots
                 driver.Navigate().GoToUrl("https://rate.bot.com.tw/xrt?Lang=zh-TW");
 
                 // 找到指定幣別的那一行
-                IWebElement usdRow = driver.FindElement(By.XPath("//tr[td//text()[contains(., " + XPathLiteral(cashClass) + ")]]"));
+                IWebElement currencyRow = driver.FindElement(By.XPath("//tr[td//text()[contains(., " + XPathLiteral(cashClass) + ")]]"));
 
                 // 在那一行中找指定匯率欄位
-                IWebElement sellRateCell = usdRow.FindElement(By.XPath(".//td[@data-table=" + XPathLiteral(eventClass) + "]"));
+                IWebElement rateCell = currencyRow.FindElement(By.XPath(".//td[@data-table=" + XPathLiteral(eventClass) + "]"));
                 // The rate is returned as the cell's display text, not parsed into a number.
-                string rateText = sellRateCell.Text;
-                return rateText;
+                return rateCell.Text;
             }
             catch (NoSuchElementException ex)
             {
@@ -287,7 +284,7 @@ namespace Bots
             {
                 // 開啟網頁並捕捉截圖
                 driver.Navigate().GoToUrl("https://www.pririrex.example/admin/login2");
-                Screenshot screenshot = ((ITakesScreenshot)driver).GetScreenshot();
+                Screenshot screenshot = driver.GetScreenshot();
 
                 // 轉換為 Bitmap 並返回
                 // The image reads from its stream for as long as it lives, so the stream is left open.

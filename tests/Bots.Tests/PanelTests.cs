@@ -47,7 +47,7 @@ namespace Bots.Tests
             var bot = PririrexAutomation.GetInstance();
             try
             {
-                Assert.Contains(await bot.RunSpringText("https://core.pririrex.example/Game/Spinner"), names);
+                Assert.Contains(await bot.RunSpinnerText("https://core.pririrex.example/Game/Spinner"), names);
                 Assert.Equal("32.435", await bot.ExchangeRateSearch("美金", "本行現金賣出"));
                 Assert.Equal("0.2079", await bot.ExchangeRateSearch("日圓", "本行即期買入"));
                 Assert.StartsWith("找不到指定的元素：", await bot.ExchangeRateSearch("", ""));
@@ -83,8 +83,8 @@ namespace Bots.Tests
         public async Task CheckClassWithHapWaitsForTheMemberPage()
         {
             var form = (Form1)FormatterServices.GetUninitializedObject(typeof(Form1));
-            Assert.True(await form.CheckClassWithHAP("https://www.pririrex.example/admin/login2", "member-panel"));
-            Assert.False(await form.CheckClassWithHAP("https://www.pririrex.example/admin/login2", "no-such-class"));
+            Assert.True(await form.CheckClassWithSelenium("https://www.pririrex.example/admin/login2", "member-panel"));
+            Assert.False(await form.CheckClassWithSelenium("https://www.pririrex.example/admin/login2", "no-such-class"));
         }
     }
 }
