@@ -138,9 +138,7 @@ namespace RidR.Protocol
                 {
                     if (map[x, y] != TileType.Floor)
                     {
-                        string temp = map[x, y].toChar() + " " + x + " " + y;
-
-                        changes.Add(temp);
+                        changes.Add(map[x, y].toChar() + " " + x + " " + y);
                     }
                 }
             }
